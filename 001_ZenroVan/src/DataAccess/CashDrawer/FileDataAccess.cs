@@ -1,0 +1,16 @@
+namespace ZenroVan.DataAccess.CashDrawer;
+
+public class FileDataAccess : IFileDataAccess
+{
+    /// <summary>
+    /// Matches only exact, case-sensitive file names directly in the folder, not subfolders.
+    /// </summary>
+    public bool FileExist(string fileName)
+    {
+        DirectoryInfo d = new("c:\\ssi");
+
+        var Files = d.GetFiles().ToList();
+
+        return Files.Any(x => x.Name == fileName);
+    }
+}

@@ -1,0 +1,11 @@
+using TorneRa.Models;
+
+namespace ZenroVan.DataAccess.CashDrawer;
+
+/// <summary>
+/// Creates the cash drawer that matches an action's target mode.
+/// </summary>
+public interface ICashDrawerFactory
+{
+    public ICashDrawer GetCashDrawer(CashDrawerAction cashDrawerAction);
+}

@@ -1,0 +1,12 @@
+using TorneRa.Models;
+
+namespace ZenroVan.DataAccess.Station;
+
+/// <summary>
+/// Reads host details and printing devices of this workstation.
+/// </summary>
+public interface IWorkStationStore
+{
+    HostInformation GetHostInformation();
+    IEnumerable<PrintingDevice> GetPrintingDevices();
+}

@@ -1,0 +1,62 @@
+using TorneRa.Models;
+using ZenroVan.DataAccess.CashDrawer;
+using ZenroVan.DataAccess.CashDrawer.Utils;
+using ZenroVan.Exceptions;
+
+namespace ZenroVan.Services
+{
+    public class CashDrawerService : ICashDrawerService
+    {
+        private readonly ICashDrawerFactory _cashDrawerFactory;
+        private readonly IFileDataAccess _fileService;
+
+        public CashDrawerService(ICashDrawerFactory cashDrawerFactory, IFileDataAccess fileService)
+        {
+            _cashDrawerFactory = cashDrawerFactory ?? throw new ArgumentNullException(nameof(cashDrawerFactory));
+            _fileService = fileService ?? throw new ArgumentNullException(nameof(fileService));
+        }
+
+        public void ExecuteCashDrawerAction(CashDrawerAction cashDrawerAction)
+        {
+            if (cashDrawerAction == null)
+            {
+                throw new InvalidArgumentServiceException("Cannot complete the operation, invalid cash drawer action payload");
+            }
+
+            if (cashDrawerAction.TargetMode == TargetMode.Port)
+            {
+                if (CashDrawerHelper.ValueIsCOMPort(cashDrawerAction.TargetName) == false &&
+                    CashDrawerHelper.ValueIsLPTPort(cashDrawerAction.TargetName) == false)
+                {
+                    throw new InvalidArgumentServiceException("Cannot complete the operation, invalid port");
+                }
+
+                if (!string.IsNullOrEmpty(cashDrawerAction.ControlCode))
+                {
+                    cashDrawerAction.ControlCode = ParseControlCodeToAscii(cashDrawerAction.ControlCode);
+                }
+                else throw new InvalidArgumentServiceException("Cannot complete the operation, invalid control code");
+            }
+            else
+            {
+                if (_fileService.FileExist(cashDrawerAction.TargetName) == false)
+                    throw new InvalidArgumentServiceException("Cannot complete the operation, invalid target");
+            }
+
+            _cashDrawerFactory
+                .GetCashDrawer(cashDrawerAction)
+                .OpenCashDrawer();
+        }
+
+        private string ParseControlCodeToAscii(string controlCode)
+        {
+            var asciiValue = CashDrawerHelper.ControlCodeToAscii(controlCode);
+            if (string.IsNullOrEmpty(asciiValue))
+            {
+                throw new InvalidArgumentServiceException("Cannot complete the operation, invalid control code format");
+            }
+
+            return asciiValue;
+        }
+    }
+}

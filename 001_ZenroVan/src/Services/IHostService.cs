@@ -1,0 +1,11 @@
+using TorneRa.Models;
+
+namespace ZenroVan.Services;
+
+/// <summary>
+/// Supplies details about the host machine.
+/// </summary>
+public interface IHostService
+{
+    HostInformation GetHostInformation();
+}

@@ -1,0 +1,11 @@
+using MediatR;
+using SolrirexAgent.Models;
+
+namespace Tallevio.Agent.Core.Proxy.Requests;
+
+/// <summary>
+/// Carries no data; it exists only to route to the printing-devices handler.
+/// </summary>
+public class GetPrintingDevicesRequest : AgentRequest, IRequest<AgentResponsePrintingDevices>
+{
+}
