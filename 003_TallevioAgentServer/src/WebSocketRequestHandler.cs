@@ -10,7 +10,6 @@ using MediatR;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Hosting;
 using Tallevio.Agent.Core.Proxy.Requests;
-using Tallevio.Agent.Server.Dispatcher;
 using Tallevio.Agent.Server.Models;
 using SolrirexAgent.Models;
 using SolrirexAgent.Models.Enums;

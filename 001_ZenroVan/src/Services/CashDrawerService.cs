@@ -1,4 +1,4 @@
-using TorneRa.Models;
+using SolrirexAgent.Models;
 using ZenroVan.DataAccess.CashDrawer;
 using ZenroVan.DataAccess.CashDrawer.Utils;
 using ZenroVan.Exceptions;
@@ -23,7 +23,7 @@ namespace ZenroVan.Services
                 throw new InvalidArgumentServiceException("Cannot complete the operation, invalid cash drawer action payload");
             }
 
-            if (cashDrawerAction.TargetMode == TargetMode.Port)
+            if (cashDrawerAction.TargetMode == TargetMode.LPTCOM)
             {
                 if (CashDrawerHelper.ValueIsCOMPort(cashDrawerAction.TargetName) == false &&
                     CashDrawerHelper.ValueIsLPTPort(cashDrawerAction.TargetName) == false)

@@ -1,4 +1,4 @@
-using TorneRa.Models;
+using SolrirexAgent.Models;
 using ZenroVan.DataAccess.Station;
 
 namespace ZenroVan.Services

@@ -1,4 +1,4 @@
-using TorneRa.Models;
+using SolrirexAgent.Models;
 
 namespace ZenroVan.Services;
 

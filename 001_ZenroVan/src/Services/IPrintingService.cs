@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using TorneRa.Models;
+using SolrirexAgent.Models;
 
 namespace ZenroVan.Services;
 

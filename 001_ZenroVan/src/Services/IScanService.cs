@@ -1,5 +1,5 @@
 using Publiq.Scanning.Proxy.Images;
-using TorneRa.Models;
+using SolrirexAgent.Models;
 
 namespace ZenroVan.Services;
 

@@ -1,4 +1,4 @@
-using TorneRa.Models;
+using SolrirexAgent.Models;
 using ZenroVan.DataAccess.Printing;
 using ZenroVan.DataAccess.Station;
 using ZenroVan.Exceptions;
@@ -49,8 +49,8 @@ namespace ZenroVan.Services
                     PrintingTarget = p.Name,
                     SupportedModes = new List<PrintingMode>
                     {
-                        PrintingMode.DotMatrix,
-                        PrintingMode.Receipt
+                        PrintingMode.DIRECT,
+                        PrintingMode.DOS
                     }
                 }));
 

@@ -1,7 +1,7 @@
 using Microsoft.Extensions.Logging;
 using Publiq.Scanning.Proxy.Images.Gdi;
 using Publiq.Scanning.Proxy.Scan;
-using TorneRa.Models;
+using SolrirexAgent.Models;
 using System.IO;
 using System.Threading.Tasks;
 
@@ -49,7 +49,7 @@ namespace ZenroVan.Services
                 var devs = await _scanController.GetDeviceList();
                 foreach (var device in devs)
                 {
-                    twainResponse.TwainDevices.Add(new TorneRa.Models.ScanDevice {Id = device.ID, Name = device.Name});
+                    twainResponse.TwainDevices.Add(new SolrirexAgent.Models.ScanDevice {Id = device.ID, Name = device.Name});
                 }
 
                 return twainResponse;

@@ -1,4 +1,4 @@
-using TorneRa.Models;
+using SolrirexAgent.Models;
 using ZenroVan.DataAccess.PayPad;
 using ZenroVan.Exceptions;
 using System.Threading.Tasks;

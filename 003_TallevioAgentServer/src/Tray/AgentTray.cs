@@ -39,7 +39,7 @@ namespace Tallevio.Agent.Server.Tray
             // must sit there at runtime.
             var tray = Electron.Tray;
             var iconPath = Path.Combine(Directory.GetCurrentDirectory(), Assets, IconName);
-            await tray.SetImage(iconPath);
+            tray.SetImage(iconPath);
 
             var apiConfiguration = _app.Services.GetRequiredService<ApiConfiguration>();
             var tokenService = _app.Services.GetRequiredService<ITokenService>();
@@ -105,7 +105,7 @@ namespace Tallevio.Agent.Server.Tray
                     // stopped last.
                     HandleAsyncTask(async () =>
                     {
-                        await tray.Destroy();
+                        tray.Destroy();
                         Electron.App.Quit();
                         await _app.StopAsync();
                     });
@@ -119,8 +119,8 @@ namespace Tallevio.Agent.Server.Tray
                 Label = $"Version: {version}",
             });
 
-            await tray.Show(iconPath, [.. contextMenu]);
-            await tray.SetToolTip("Solrirex Agent");
+            tray.Show(iconPath, [.. contextMenu]);
+            tray.SetToolTip("Solrirex Agent");
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using TorneRa.Models;
+using SolrirexAgent.Models;
 using System.Drawing.Printing;
 
 namespace ZenroVan.DataAccess.Station
@@ -16,8 +16,8 @@ namespace ZenroVan.DataAccess.Station
                     Name = printer?.ToString() ?? string.Empty,
                     PrintingTarget = printer?.ToString() ?? string.Empty,
                     SupportedModes = new List<PrintingMode> { 
-                        PrintingMode.ScreenProof, 
-                        PrintingMode.LabelOutput
+                        PrintingMode.WINDOWS, 
+                        PrintingMode.RAW
                     }
                 });
             }

@@ -1,0 +1,6 @@
+namespace SolrirexAgent.Models;
+
+public class AgentResponseDevices
+{
+    public List<ScanDevice> TwainDevices { get; init; } = [];
+}

@@ -1,0 +1,6 @@
+namespace SolrirexAgent.Models;
+
+public class AgentResponsePrintingDevices
+{
+    public IEnumerable<PrintingDevice> PrintingDevices { get; init; } = [];
+}

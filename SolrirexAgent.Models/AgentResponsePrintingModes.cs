@@ -1,0 +1,6 @@
+namespace SolrirexAgent.Models;
+
+public class AgentResponsePrintingModes
+{
+    public string[] Modes { get; init; } = [];
+}

@@ -1,0 +1,6 @@
+namespace SolrirexAgent.Models;
+
+public class AgentResponsePrintingPorts
+{
+    public IEnumerable<PrintingPort> PrintingPorts { get; init; } = [];
+}

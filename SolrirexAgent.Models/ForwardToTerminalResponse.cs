@@ -1,0 +1,7 @@
+namespace SolrirexAgent.Models;
+
+public class ForwardToTerminalResponse
+{
+    public int Code { get; init; }
+    public string Message { get; init; } = string.Empty;
+}

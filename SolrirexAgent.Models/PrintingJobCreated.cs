@@ -1,0 +1,5 @@
+namespace SolrirexAgent.Models;
+
+public class PrintingJobCreated
+{
+}
