@@ -17,12 +17,21 @@ namespace Solrirex.Agent.Tests;
 public class AgentJobTests(AgentFixture agent)
 {
     [Fact]
-    public async Task HostInformation_AnswersAnyoneOnHs_WhileWsWantsTheToken()
+    public async Task HostInformation_AnswersAnyoneOnHs()
     {
         var reply = await AgentFixture.Send(agent.Port, "hs", new { RequestType = "HostInformation" });
 
         Assert.Equal(Environment.MachineName, reply.GetProperty("name").GetString());
         Assert.Equal(VersionProvider.GetVersion(), reply.GetProperty("version").GetString());
+    }
+
+    [Fact]
+    public async Task Ws_ServesOnlyTheTokenFromTheApiServer()
+    {
+        var reply = await agent.Send(new { RequestType = "HostInformation" });
+
+        Assert.Equal(Environment.MachineName, reply.GetProperty("name").GetString());
+        Assert.Equal(HttpStatusCode.Unauthorized, await ConnectStatus(agent.Port, "ws?token="));
         Assert.Equal(HttpStatusCode.Unauthorized, await ConnectStatus(agent.Port, "ws?token=wrong"));
     }
 
@@ -155,7 +164,7 @@ public class AgentJobTests(AgentFixture agent)
         }
     }
 
-    internal static async Task<HttpStatusCode> ConnectStatus(int port, string path)
+    private static async Task<HttpStatusCode> ConnectStatus(int port, string path)
     {
         using var socket = new ClientWebSocket();
         socket.Options.CollectHttpResponseDetails = true;
