@@ -111,10 +111,10 @@ public class AgentJobTests(AgentFixture agent)
     public async Task OpenCashDrawer_OnCom1_SendsTheControlCode()
     {
         JsonElement reply = default;
-        var bytes = await ReadCom1(2, async () => reply = await agent.Send(new { RequestType = "OpenCashDrawer", TargetMode = "LPTCOM", TargetName = "COM1", ControlCode = "27,112" }));
+        var bytes = await ReadCom1(4, async () => reply = await agent.Send(new { RequestType = "OpenCashDrawer", TargetMode = "LPTCOM", TargetName = "COM1", ControlCode = "27,112,0,25,250" }));
 
         Assert.Equal("Success", reply.GetProperty("agentReturnCode").GetString());
-        Assert.Equal("1B70", Convert.ToHexString(bytes));
+        Assert.Equal("1B700019", Convert.ToHexString(bytes));
     }
 
     [Fact]
@@ -138,6 +138,17 @@ public class AgentJobTests(AgentFixture agent)
         Assert.Equal(202, reply.GetProperty("code").GetInt32());
         Assert.Equal("APPROVED", reply.GetProperty("message").GetString());
         Assert.Equal("?amount=100&ref=7", await received);
+    }
+
+    [Theory]
+    [InlineData("not a uri", "Cannot complete the operation, invalid terminal URI")]
+    [InlineData("http://localhost:1/terminal", "Card terminal request to address http://localhost:1/terminal failed.")]
+    public async Task ForwardToTerminal_ToABadTarget_RepliesTheError(string target, string error)
+    {
+        var reply = await agent.Send(new { RequestType = "ForwardToTerminal", Target = target, Message = "aGk=" });
+
+        Assert.Equal("ForwardToTerminal", reply.GetProperty("requestType").GetString());
+        Assert.Equal("An error occurred: " + error, reply.GetProperty("exceptionError").GetString());
     }
 
     /// <summary>

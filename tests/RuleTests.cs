@@ -21,6 +21,7 @@ public class RuleTests
 
     [Theory]
     [InlineData(TargetMode.LPTCOM, "PRN1", "27,112", "invalid port")]
+    [InlineData(TargetMode.LPTCOM, "", "27,112", "invalid port")]
     [InlineData(TargetMode.LPTCOM, "COM1", "", "invalid control code")]
     [InlineData(TargetMode.LPTCOM, "LPT1", "x,300", "invalid control code format")]
     [InlineData(TargetMode.FILE, "drawer.bat", "", "invalid target")]

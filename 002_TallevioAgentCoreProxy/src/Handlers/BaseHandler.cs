@@ -58,6 +58,7 @@ namespace Tallevio.Agent.Core.Proxy.Handlers
       catch (Exception ex)
       {
         HandleError(ex);
+        throw;
       }
     }
 

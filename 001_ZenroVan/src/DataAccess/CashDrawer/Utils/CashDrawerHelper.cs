@@ -4,7 +4,7 @@ public static class CashDrawerHelper
 {
     /// <summary>
     /// Turns a comma-separated list of decimal codes into characters, e.g. "27,112,0,25" gives
-    /// chars 27, 112 and 25.
+    /// chars 27, 112, 0 and 25.
     /// </summary>
     public static string ControlCodeToAscii(string controlCode)
     {
@@ -13,9 +13,8 @@ public static class CashDrawerHelper
             .ToList()
             .ForEach(entry =>
             {
-                // Entries that don't parse or fall outside 1 to 255 are skipped silently, so zero
-                // is dropped.
-                if (int.TryParse(entry, out var entryInt) && entryInt is >= 1 and <= 255)
+                // Entries that don't parse or fall outside 0 to 255 are skipped silently.
+                if (int.TryParse(entry, out var entryInt) && entryInt is >= 0 and <= 255)
                 {
                     controlCodeAscii += (char)entryInt;
                 }
@@ -25,13 +24,13 @@ public static class CashDrawerHelper
 
     public static bool ValueIsCOMPort(string value)
     {
-        // Names shorter than three characters throw in Substring instead of returning false.
-        return string.Equals(value.Substring(0, 3), "COM", StringComparison.OrdinalIgnoreCase);
+        // Names shorter than three characters are no port.
+        return value.Length >= 3 && string.Equals(value.Substring(0, 3), "COM", StringComparison.OrdinalIgnoreCase);
     }
 
     public static bool ValueIsLPTPort(string value)
     {
-        return string.Equals(value.Substring(0, 3), "LPT", StringComparison.OrdinalIgnoreCase);
+        return value.Length >= 3 && string.Equals(value.Substring(0, 3), "LPT", StringComparison.OrdinalIgnoreCase);
     }
 
     // Return the full filename
