@@ -13,7 +13,7 @@ namespace Solrirex.Agent.Tests;
 /// </summary>
 public sealed class AgentFixture : IAsyncLifetime
 {
-    private readonly HttpListener _tokenServer = new();
+    private HttpListener? _tokenServer;
     private WebApplication? _app;
 
     public string Token { get; } = Guid.NewGuid().ToString("N");
@@ -22,9 +22,7 @@ public sealed class AgentFixture : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        var tokenUrl = $"http://localhost:{FreePort()}/";
-        _tokenServer.Prefixes.Add(tokenUrl);
-        _tokenServer.Start();
+        _tokenServer = Listen(out var tokenUrl);
         _ = Task.Run(async () =>
         {
             while (_tokenServer.IsListening)
@@ -45,7 +43,7 @@ public sealed class AgentFixture : IAsyncLifetime
     public async Task DisposeAsync()
     {
         await _app!.StopAsync();
-        _tokenServer.Close();
+        _tokenServer!.Close();
     }
 
     public Task<JsonElement> Send(object request) => Send(Port, $"ws?token={Token}", request);
@@ -68,6 +66,18 @@ public sealed class AgentFixture : IAsyncLifetime
         } while (!result.EndOfMessage);
         await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None);
         return JsonDocument.Parse(reply.ToArray()).RootElement;
+    }
+
+    /// <summary>
+    /// Starts an HttpListener on a free port of localhost.
+    /// </summary>
+    public static HttpListener Listen(out string url)
+    {
+        url = $"http://localhost:{FreePort()}/";
+        var listener = new HttpListener();
+        listener.Prefixes.Add(url);
+        listener.Start();
+        return listener;
     }
 
     public static int FreePort()

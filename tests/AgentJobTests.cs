@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Net;
-using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Text;
 using System.Text.Json;
@@ -120,10 +119,7 @@ public class AgentJobTests(AgentFixture agent)
     [Fact]
     public async Task ForwardToTerminal_SendsTheDecodedMessage_AndReturnsTheTerminalsReply()
     {
-        var url = $"http://localhost:{AgentFixture.FreePort()}/terminal/";
-        using var terminal = new HttpListener();
-        terminal.Prefixes.Add(url);
-        terminal.Start();
+        using var terminal = AgentFixture.Listen(out var url);
         var received = Task.Run(async () =>
         {
             var context = await terminal.GetContextAsync();
@@ -133,7 +129,7 @@ public class AgentJobTests(AgentFixture agent)
             return context.Request.Url!.Query;
         });
 
-        var reply = await agent.Send(new { RequestType = "ForwardToTerminal", Target = url, Message = Convert.ToBase64String(Encoding.UTF8.GetBytes("amount=100&ref=7")) });
+        var reply = await agent.Send(new { RequestType = "ForwardToTerminal", Target = url + "terminal", Message = Convert.ToBase64String(Encoding.UTF8.GetBytes("amount=100&ref=7")) });
 
         Assert.Equal(202, reply.GetProperty("code").GetInt32());
         Assert.Equal("APPROVED", reply.GetProperty("message").GetString());

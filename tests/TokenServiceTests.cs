@@ -21,10 +21,7 @@ public class TokenServiceTests
     [InlineData(HttpStatusCode.NotFound)]
     public async Task RefreshToken_KeepsTheHeldToken_WhenTheServerRefuses(HttpStatusCode status)
     {
-        var url = $"http://localhost:{AgentFixture.FreePort()}/";
-        using var server = new HttpListener();
-        server.Prefixes.Add(url);
-        server.Start();
+        using var server = AgentFixture.Listen(out var url);
         var asked = Task.Run(async () =>
         {
             var context = await server.GetContextAsync();
