@@ -41,7 +41,7 @@ public class AgentJobTests(AgentFixture agent)
 
         var devices = reply.GetProperty("printingDevices").EnumerateArray().ToList();
         Assert.Equal(["LPT1", "LPT2", "COM1", "COM2", "COM3", "COM4"], devices.TakeLast(6).Select(d => d.GetProperty("printingTarget").GetString()));
-        Assert.All(devices.TakeLast(6), d => Assert.Equal("[\"DIRECT\",\"DOS\"]", d.GetProperty("supportedModes").GetRawText().Replace(" ", "").ReplaceLineEndings("")));
+        Assert.All(devices.TakeLast(6), d => Assert.Equal(["DIRECT", "DOS"], d.GetProperty("supportedModes").EnumerateArray().Select(m => m.GetString())));
     }
 
     [Fact]

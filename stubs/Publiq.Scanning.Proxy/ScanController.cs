@@ -18,19 +18,19 @@ public class ScanController : IScanController
     {
     }
 
+    private static string Folder => Environment.GetEnvironmentVariable("SCANNER_DIR") ?? string.Empty;
+
     public Task<List<ScanDevice>> GetDeviceList()
     {
-        var folder = Environment.GetEnvironmentVariable("SCANNER_DIR");
-        var devices = string.IsNullOrEmpty(folder) || !Directory.Exists(folder)
+        var devices = !Directory.Exists(Folder)
             ? []
-            : Directory.GetDirectories(folder).Order().Select(d => new ScanDevice(Path.GetFileName(d), Path.GetFileName(d))).ToList();
+            : Directory.GetDirectories(Folder).Order().Select(d => new ScanDevice(Path.GetFileName(d), Path.GetFileName(d))).ToList();
         return Task.FromResult(devices);
     }
 
     public async IAsyncEnumerable<ProcessedImage> Scan(ScanOptions options)
     {
-        var folder = Path.Combine(Environment.GetEnvironmentVariable("SCANNER_DIR") ?? string.Empty, options.Device!.ID);
-        foreach (var file in Directory.GetFiles(folder).Order())
+        foreach (var file in Directory.GetFiles(Path.Combine(Folder, options.Device!.ID)).Order())
         {
             if (ImageExtensions.Contains(Path.GetExtension(file).ToLowerInvariant()))
             {
