@@ -93,8 +93,18 @@ public class AgentJobTests(AgentFixture agent)
             PrintingMode = "DIRECT",
             Base64PrintingContent = Convert.ToBase64String(Encoding.UTF8.GetBytes("Total"))
         })).GetRawText()));
+        // A request longer than one 4096-byte receive is one job too.
+        var receipt = string.Concat(Enumerable.Repeat("Total 1.00\n", 400));
+        var longBytes = await ReadCom1(receipt.Length, async () => Assert.Equal("{}", (await agent.Send(new
+        {
+            RequestType = "CreatePrintJob",
+            PrintingTarget = "COM1",
+            PrintingMode = "DIRECT",
+            Base64PrintingContent = Convert.ToBase64String(Encoding.UTF8.GetBytes(receipt))
+        })).GetRawText()));
 
         Assert.Equal("Total", Encoding.ASCII.GetString(bytes));
+        Assert.Equal(receipt, Encoding.ASCII.GetString(longBytes));
     }
 
     [Fact]

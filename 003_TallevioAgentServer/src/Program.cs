@@ -49,6 +49,8 @@ class Program
             {
                 // Port conflict detected, try next port in the list
                 retryCount++;
+                // The failed app is released before it is replaced.
+                await app.DisposeAsync();
                 // Create new builder with next port
                 builder = AgentWebApplication.CreateAgentBuilder(args, portsToTry[retryCount % portsToTry.Count]);
                 // A fresh builder and app are made for each attempt rather than rerunning the

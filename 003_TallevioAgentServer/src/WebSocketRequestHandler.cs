@@ -182,10 +182,11 @@ public class WebSocketRequestHandler(IHostApplicationLifetime lifetime, IMediato
 
     private async Task WebSocketWaitLoop(WebSocket socket, Func<WebSocketReceiveResult, byte[], Task> handleWebSocketMessage)
     {
-        // One 4096-byte buffer is reused for every receive. The handler must be done with it
-        // before the next ReceiveAsync overwrites it, and each message it sees is what a single
-        // receive delivered.
+        // One buffer, 4096 bytes at first, is reused for every receive. The handler must be done
+        // with it before the next ReceiveAsync overwrites it, and each message it sees is a whole
+        // message: the receives of a longer or fragmented one are gathered in a larger buffer.
         var buffer = ArrayPool<byte>.Shared.Rent(4096);
+        var count = 0;
         try
         {
             var result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), _lifetime.ApplicationStopping);
@@ -193,7 +194,21 @@ public class WebSocketRequestHandler(IHostApplicationLifetime lifetime, IMediato
             // as a cancellation exception, which is logged and rethrown below.
             while (!_lifetime.ApplicationStopping.IsCancellationRequested && result.MessageType != WebSocketMessageType.Close)
             {
-                await handleWebSocketMessage(result, buffer);
+                if (!result.EndOfMessage)
+                {
+                    count += result.Count;
+                    if (count == buffer.Length)
+                    {
+                        var larger = ArrayPool<byte>.Shared.Rent(count * 2);
+                        buffer.AsSpan(0, count).CopyTo(larger);
+                        ArrayPool<byte>.Shared.Return(buffer);
+                        buffer = larger;
+                    }
+                    result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer, count, buffer.Length - count), _lifetime.ApplicationStopping);
+                    continue;
+                }
+                await handleWebSocketMessage(new WebSocketReceiveResult(count + result.Count, result.MessageType, true), buffer);
+                count = 0;
                 result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), _lifetime.ApplicationStopping);
             }
 
