@@ -21,7 +21,7 @@ internal class FileCashDrawer : ICashDrawer
         // anything runs.
         var fullFileName = CashDrawerHelper.GetFullFileNameFileCashDrawer(_targetName);
 
-        var process = new Process
+        using var process = new Process
         {
             EnableRaisingEvents = true,
             StartInfo =

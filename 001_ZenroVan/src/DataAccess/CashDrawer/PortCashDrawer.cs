@@ -38,7 +38,7 @@ internal class PortCashDrawer : ICashDrawer
     private void OpenCOMPort()
     {
         // The port is opened with SerialPort defaults; only the name is set.
-        var comPort = new SerialPort(this._targetName);
+        using var comPort = new SerialPort(this._targetName);
         comPort.Open();
         // The control code string is written as-is; it is not converted through ControlCodeToAscii
         // here.
@@ -50,7 +50,7 @@ internal class PortCashDrawer : ICashDrawer
     [ExcludeFromCodeCoverage(Justification = "DLL import")]
     private void OpenLPTPort()
     {
-        var lptPort = new ParallelPort(_targetName);
+        using var lptPort = new ParallelPort(_targetName);
         lptPort.Open();
         lptPort.Write(_controlCode);
         lptPort.Close();

@@ -17,7 +17,7 @@ namespace ZenroVan.DataAccess.Printing
         {
             if (_printingPort.StartsWith("LPT"))
             {
-                var printer = new ParallelPort(_printingPort);
+                using var printer = new ParallelPort(_printingPort);
                 printer.Open();
                 printer.Write(textToPrint);
                 printer.Close();
@@ -25,7 +25,7 @@ namespace ZenroVan.DataAccess.Printing
             }
             else if (_printingPort.StartsWith("COM"))
             {
-                var printer = new SerialPort(_printingPort);
+                using var printer = new SerialPort(_printingPort);
                 
                 printer.Open();
                 printer.Write(textToPrint);

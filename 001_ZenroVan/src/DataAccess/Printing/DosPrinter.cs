@@ -34,18 +34,18 @@ internal class DosPrinter : IPrinter
         var printFileName = Path.Combine(folderName, "printreceipt.bat");
         var receiptFilePath = Path.Combine(folderName, "receipt.dat");
 
-        var sw_print = File.CreateText(printFileName);
+        using var sw_print = File.CreateText(printFileName);
         // The batch changes into the folder first so the print line can name the data file without
         // its path.
         sw_print.WriteLine("CD /D " + folderName);
         sw_print.WriteLine("print /D:" + _printingPortName + " receipt.dat");
         sw_print.Close();
 
-        var sw_receipt = File.CreateText(receiptFilePath);
+        using var sw_receipt = File.CreateText(receiptFilePath);
         sw_receipt.Write(textToPrint);
         sw_receipt.Close();
 
-        var process = new Process
+        using var process = new Process
         {
             EnableRaisingEvents = true,
             StartInfo =
@@ -57,9 +57,12 @@ internal class DosPrinter : IPrinter
             }
         };
         process.Start();
-        // The wait is capped at three seconds; the files are deleted afterwards whether or not
-        // printing has finished.
-        process.WaitForExit(3000);
+        // The wait is capped at three seconds; the files are deleted only when printing has
+        // finished by then, and otherwise left in their folder for the print command.
+        if (!process.WaitForExit(3000))
+        {
+            return;
+        }
 
         File.Delete(printFileName);
         File.Delete(receiptFilePath);

@@ -21,9 +21,13 @@ internal class RawPrinter : IPrinter
         // The text is converted to ANSI, one byte per char, so the string length is used as the
         // byte count.
         var unmanagedBytes = Marshal.StringToCoTaskMemAnsi(textToPrint);
-        RawPrinterHelper.SendBytesToPrinter(printingDeviceName, unmanagedBytes, textToPrint.Length);
+        var sent = RawPrinterHelper.SendBytesToPrinter(printingDeviceName, unmanagedBytes, textToPrint.Length);
         // The unmanaged buffer is freed only after the send returns.
         Marshal.FreeCoTaskMem(unmanagedBytes);
+        if (!sent)
+        {
+            throw new IOException($"Printing to printer {printingDeviceName} failed.");
+        }
     }
 
     private readonly string printingDeviceName;

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace ZenroVan.DataAccess.Utils
 {
-    public class ParallelPort
+    public class ParallelPort : IDisposable
     {
         private SafeFileHandle _objSafeFileHandleLPTPort = null;
         private FileStream _objFileStreamLPTPort = null;
@@ -20,7 +20,10 @@ namespace ZenroVan.DataAccess.Utils
         public ParallelPort(string p_strPortName)
         {
             _objSafeFileHandleLPTPort = CreateFile(p_strPortName, FileAccess.ReadWrite, FileShare.ReadWrite, 0, FileMode.Open, 0, IntPtr.Zero);
-            Marshal.ThrowExceptionForHR(Marshal.GetLastWin32Error());
+            if (_objSafeFileHandleLPTPort.IsInvalid)
+            {
+                Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+            }
         }
 
         // Metoda de deschidere a portului
@@ -46,7 +49,7 @@ namespace ZenroVan.DataAccess.Utils
         /// </summary>
         public void Dispose()
         {
-            _objFileStreamLPTPort.Dispose();
+            _objFileStreamLPTPort?.Dispose();
             _objSafeFileHandleLPTPort.Close();
             _objSafeFileHandleLPTPort.Dispose();
         }

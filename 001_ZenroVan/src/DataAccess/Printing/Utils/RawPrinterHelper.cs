@@ -108,8 +108,9 @@ internal class RawPrinterHelper
     {
         // The whole file is read into memory, and Convert.ToInt32 throws for files over
         // int.MaxValue bytes.
-        FileStream fileStream = new(szFileName, FileMode.Open);
-        BinaryReader binaryReader = new(fileStream);
+        // The file is only read, and its stream and reader are closed when the method returns.
+        using FileStream fileStream = new(szFileName, FileMode.Open, FileAccess.Read);
+        using BinaryReader binaryReader = new(fileStream);
         IntPtr zero = IntPtr.Zero;
         int num = Convert.ToInt32(fileStream.Length);
         byte[] data = binaryReader.ReadBytes(num);
@@ -126,9 +127,8 @@ internal class RawPrinterHelper
     {
         int dwCount = szString.Length;
         nint pBytes = Marshal.StringToCoTaskMemAnsi(szString);
-        // The send result is ignored here and this method always returns true.
-        SendBytesToPrinter(szPrinterName, pBytes, dwCount);
+        bool result = SendBytesToPrinter(szPrinterName, pBytes, dwCount);
         Marshal.FreeCoTaskMem(pBytes);
-        return true;
+        return result;
     }
 }
