@@ -86,25 +86,19 @@ public class AgentJobTests(AgentFixture agent)
     [Fact]
     public async Task CreatePrintJob_Direct_WritesTheTextToCom1()
     {
-        var bytes = await ReadCom1(5, async () => Assert.Equal("{}", (await agent.Send(new
+        // The second request is longer than one 4096-byte receive, and is one job too.
+        foreach (var text in new[] { "Total", string.Concat(Enumerable.Repeat("Total 1.00\n", 400)) })
         {
-            RequestType = "CreatePrintJob",
-            PrintingTarget = "COM1",
-            PrintingMode = "DIRECT",
-            Base64PrintingContent = Convert.ToBase64String(Encoding.UTF8.GetBytes("Total"))
-        })).GetRawText()));
-        // A request longer than one 4096-byte receive is one job too.
-        var receipt = string.Concat(Enumerable.Repeat("Total 1.00\n", 400));
-        var longBytes = await ReadCom1(receipt.Length, async () => Assert.Equal("{}", (await agent.Send(new
-        {
-            RequestType = "CreatePrintJob",
-            PrintingTarget = "COM1",
-            PrintingMode = "DIRECT",
-            Base64PrintingContent = Convert.ToBase64String(Encoding.UTF8.GetBytes(receipt))
-        })).GetRawText()));
+            var bytes = await ReadCom1(text.Length, async () => Assert.Equal("{}", (await agent.Send(new
+            {
+                RequestType = "CreatePrintJob",
+                PrintingTarget = "COM1",
+                PrintingMode = "DIRECT",
+                Base64PrintingContent = Convert.ToBase64String(Encoding.UTF8.GetBytes(text))
+            })).GetRawText()));
 
-        Assert.Equal("Total", Encoding.ASCII.GetString(bytes));
-        Assert.Equal(receipt, Encoding.ASCII.GetString(longBytes));
+            Assert.Equal(text, Encoding.ASCII.GetString(bytes));
+        }
     }
 
     [Fact]
