@@ -9,7 +9,7 @@ const readline = require('readline');
 const server = require('http').createServer();
 const io = require('socket.io')(server);
 
-const agentPath = path.resolve(process.argv[2] || path.join(__dirname, '../../003_TallevioAgentServer/bin/Debug/net10.0/Tallevio.Agent.Server'));
+const agentPath = path.resolve(process.argv[2] || path.join(__dirname, '../../Tallevio.Agent.Server/bin/Debug/net10.0/Tallevio.Agent.Server'));
 let bridge = null;
 let menuItems = [];
 
