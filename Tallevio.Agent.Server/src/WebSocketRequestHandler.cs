@@ -128,8 +128,8 @@ public class WebSocketRequestHandler(IHostApplicationLifetime lifetime, IMediato
                             break;
                         case AgentRequestType.GetPrinterPorts:
                             GetPrintingPortsRequest getPrintingPortsRequest = AgentRequest.FromBytes<GetPrintingPortsRequest>(buffer, receiveResult.Count);
-                            AgentResponsePrintingPorts putResponsePrintingPorts = await _mediator.Send(getPrintingPortsRequest);
-                            responseJson = JsonSerializer.Serialize(putResponsePrintingPorts, AgentSerializerContext.Default.AgentResponsePrintingPorts);
+                            AgentResponsePrintingPorts responsePrintingPorts = await _mediator.Send(getPrintingPortsRequest);
+                            responseJson = JsonSerializer.Serialize(responsePrintingPorts, AgentSerializerContext.Default.AgentResponsePrintingPorts);
                             break;
                         case AgentRequestType.GetPrintModes:
                             GetPrintingModesRequest getPrintingModesRequest = AgentRequest.FromBytes<GetPrintingModesRequest>(buffer, receiveResult.Count);

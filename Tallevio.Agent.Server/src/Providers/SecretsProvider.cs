@@ -21,18 +21,18 @@ public class Secrets
 public class SecretsProvider : ISecretsProvider
 {
     private string _token;
-    private readonly string _tokenFilePath;
+    private readonly string _secretsFilePath;
     private readonly ILogger _logger;
 
     public SecretsProvider(ILogger<SecretsProvider> logger)
     {
         _token = string.Empty;
         _logger = logger;
-        _tokenFilePath = Path.Combine(
+        _secretsFilePath = Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
             "Tallevio.Agent.Server", "build", "secrets.json");
 
-        _logger.LogInformation("TokenProvider initialized. Token file path: {TokenFilePath}", _tokenFilePath);
+        _logger.LogInformation("TokenProvider initialized. Token file path: {TokenFilePath}", _secretsFilePath);
     }
 
     /// <summary>
@@ -43,19 +43,19 @@ public class SecretsProvider : ISecretsProvider
     {
         try
         {
-            if (!File.Exists(_tokenFilePath))
+            if (!File.Exists(_secretsFilePath))
             {
-                _logger.LogWarning("Secrets file does not exist at path: {TokenFilePath}. Creating a new file.", _tokenFilePath);
+                _logger.LogWarning("Secrets file does not exist at path: {TokenFilePath}. Creating a new file.", _secretsFilePath);
                 // The directory must exist before writing; CreateDirectory does nothing if it
                 // already does.
-                Directory.CreateDirectory(Path.GetDirectoryName(_tokenFilePath)!); 
-                await File.WriteAllTextAsync(_tokenFilePath, JsonSerializer.Serialize(new Secrets(), AgentSerializerContext.Default.Secrets));
+                Directory.CreateDirectory(Path.GetDirectoryName(_secretsFilePath)!); 
+                await File.WriteAllTextAsync(_secretsFilePath, JsonSerializer.Serialize(new Secrets(), AgentSerializerContext.Default.Secrets));
             }
 
-            var secretsText = await File.ReadAllTextAsync(_tokenFilePath);
-            var secrests = JsonSerializer.Deserialize(secretsText, AgentSerializerContext.Default.Secrets);
+            var secretsText = await File.ReadAllTextAsync(_secretsFilePath);
+            var secrets = JsonSerializer.Deserialize(secretsText, AgentSerializerContext.Default.Secrets);
             // An existing ID is kept, so the agent ID stays stable across restarts.
-            if (!string.IsNullOrEmpty(secrests?.AgentId))
+            if (!string.IsNullOrEmpty(secrets?.AgentId))
             {
                 return;
             }
@@ -66,8 +66,8 @@ public class SecretsProvider : ISecretsProvider
             };
 
             secretsText = JsonSerializer.Serialize(newSecrets, AgentSerializerContext.Default.Secrets);
-            Directory.CreateDirectory(Path.GetDirectoryName(_tokenFilePath)!);
-            await File.WriteAllTextAsync(_tokenFilePath, secretsText);
+            Directory.CreateDirectory(Path.GetDirectoryName(_secretsFilePath)!);
+            await File.WriteAllTextAsync(_secretsFilePath, secretsText);
 
             _logger.LogInformation("Token retrieved successfully from file.");
         }
@@ -85,15 +85,15 @@ public class SecretsProvider : ISecretsProvider
     {
         try
         {
-            if (!File.Exists(_tokenFilePath))
+            if (!File.Exists(_secretsFilePath))
             {
-                _logger.LogWarning("Token file does not exist at path: {TokenFilePath}. Creating a new file.", _tokenFilePath);
-                Directory.CreateDirectory(Path.GetDirectoryName(_tokenFilePath)!);
-                await File.WriteAllTextAsync(_tokenFilePath, JsonSerializer.Serialize(new Secrets(), AgentSerializerContext.Default.Secrets));
+                _logger.LogWarning("Token file does not exist at path: {TokenFilePath}. Creating a new file.", _secretsFilePath);
+                Directory.CreateDirectory(Path.GetDirectoryName(_secretsFilePath)!);
+                await File.WriteAllTextAsync(_secretsFilePath, JsonSerializer.Serialize(new Secrets(), AgentSerializerContext.Default.Secrets));
                 return new Secrets();
             }
 
-            var secretsText = await File.ReadAllTextAsync(_tokenFilePath);
+            var secretsText = await File.ReadAllTextAsync(_secretsFilePath);
             var secrets = JsonSerializer.Deserialize(secretsText, AgentSerializerContext.Default.Secrets);
 
             _logger.LogInformation("Token retrieved successfully from file.");

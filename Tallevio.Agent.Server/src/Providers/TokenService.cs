@@ -107,7 +107,7 @@ public class TokenService : ITokenService
         var environment = _apiConfiguration.GetCurrentEnvironment();
         var url = environment.Url ?? "";
         var secrets = await _secretsProvider.GetSecretsAsync();
-        var getRequest = new ApiRequest { AgentId = secrets.AgentId };
+        var apiRequest = new ApiRequest { AgentId = secrets.AgentId };
         
         try
         {
@@ -119,7 +119,7 @@ public class TokenService : ITokenService
             client.BaseAddress = new Uri(url);
             client.DefaultRequestHeaders.Add(ApiKeyName, environment.ApiKey);
 
-            var content = new StringContent(JsonConvert.SerializeObject(getRequest), Encoding.UTF8, MediaApplicationJson);
+            var content = new StringContent(JsonConvert.SerializeObject(apiRequest), Encoding.UTF8, MediaApplicationJson);
             _logger.LogInformation("Sending request to {Url}{RouteToken}", url, RouteToken);
             
             var response = await client.PostAsync(RouteToken, content);

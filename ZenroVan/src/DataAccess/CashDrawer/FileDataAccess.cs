@@ -9,8 +9,8 @@ public class FileDataAccess : IFileDataAccess
     {
         DirectoryInfo d = new("c:\\ssi");
 
-        var Files = d.GetFiles().ToList();
+        var files = d.GetFiles().ToList();
 
-        return Files.Any(x => x.Name == fileName);
+        return files.Any(x => x.Name == fileName);
     }
 }

@@ -73,7 +73,7 @@ internal class RawPrinterHelper
             pDataType = "RAW"
         };
 
-        bool flag = false;
+        bool success = false;
         // The nesting keeps the order open, start document, start page, write, end page, end
         // document, close; each end call runs only when its start succeeded.
         if (OpenPrinter(szPrinterName.Normalize(), out hPrinter, IntPtr.Zero))
@@ -84,7 +84,7 @@ internal class RawPrinterHelper
                 {
                     // Only the write result decides the return value; failures in the end or close
                     // calls are not reported.
-                    flag = WritePrinter(hPrinter, pBytes, dwCount, out _);
+                    success = WritePrinter(hPrinter, pBytes, dwCount, out _);
                     EndPagePrinter(hPrinter);
                 }
 
@@ -95,12 +95,12 @@ internal class RawPrinterHelper
         }
 
         // The last Win32 error is read on failure but its value is discarded.
-        if (!flag)
+        if (!success)
         {
             Marshal.GetLastWin32Error();
         }
 
-        return flag;
+        return success;
     }
 
     [ExcludeFromCodeCoverage(Justification = "Actual printing")]
@@ -111,14 +111,14 @@ internal class RawPrinterHelper
         // The file is only read, and its stream and reader are closed when the method returns.
         using FileStream fileStream = new(szFileName, FileMode.Open, FileAccess.Read);
         using BinaryReader binaryReader = new(fileStream);
-        IntPtr zero = IntPtr.Zero;
-        int num = Convert.ToInt32(fileStream.Length);
-        byte[] data = binaryReader.ReadBytes(num);
+        IntPtr pBytes = IntPtr.Zero;
+        int dwCount = Convert.ToInt32(fileStream.Length);
+        byte[] data = binaryReader.ReadBytes(dwCount);
         // The bytes are copied to unmanaged memory because SendBytesToPrinter takes a raw pointer.
-        zero = Marshal.AllocCoTaskMem(num);
-        Marshal.Copy(data, 0, zero, num);
-        bool result = SendBytesToPrinter(szPrinterName, zero, num);
-        Marshal.FreeCoTaskMem(zero);
+        pBytes = Marshal.AllocCoTaskMem(dwCount);
+        Marshal.Copy(data, 0, pBytes, dwCount);
+        bool result = SendBytesToPrinter(szPrinterName, pBytes, dwCount);
+        Marshal.FreeCoTaskMem(pBytes);
         return result;
     }
 
