@@ -112,7 +112,7 @@ public static class AgentWebApplication
 #pragma warning disable CS1591
         builder.Services.AddAgentServices();
 
-        var apiConfig = config.GetSection("Server").Get<ApiConfiguration>() ?? new ApiConfiguration();
+        var apiConfig = config.GetSection(ApiConfiguration.ConfigurationPath).Get<ApiConfiguration>() ?? new ApiConfiguration();
         builder.Services.AddSingleton(apiConfig);
         builder.Services.AddHttpClient("DynamicClient");
         builder.Services.AddSingleton<ITokenService, TokenService>();

@@ -20,19 +20,19 @@ class Program
         int retryCount = 0;
         bool hostStarted = false;
 
-        var builder = Tallevio.Agent.Server.AgentWebApplication.CreateAgentBuilder(args, portsToTry.First());
+        var builder = AgentWebApplication.CreateAgentBuilder(args, portsToTry.First());
         var app = builder.Build();
 
         // Retry loop for port conflicts
-        while (!hostStarted && retryCount < 10)
+        while (!hostStarted && retryCount < portsToTry.Count)
         {
             try
             {
                 // Configure and run the application
-                await Tallevio.Agent.Server.AgentWebApplication.ConfigureApplicationAsync(app);
+                await AgentWebApplication.ConfigureApplicationAsync(app);
 
                 // Conditionally create Electron tray icon ONLY when running inside Electron shell
-                if (ElectronNET.API.HybridSupport.IsElectronActive)
+                if (HybridSupport.IsElectronActive)
                 {
                     // The tray is created again on each attempt, bound to the current app.
                     var tray = new AgentTray(app);
@@ -59,7 +59,7 @@ class Program
 
                 // After the tenth conflict the loop condition fails, so this final message is
                 // logged instead of a retry notice.
-                string logMessage = retryCount == 10
+                string logMessage = retryCount == portsToTry.Count
                     ? "The Solrirex Agent application cannot be started. No available port in range 3002 to 3011."
                     : $"Port conflict detected. Retrying with next port (attempt {retryCount}/10)...";
 

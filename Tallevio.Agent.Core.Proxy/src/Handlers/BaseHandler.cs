@@ -27,10 +27,7 @@ namespace Tallevio.Agent.Core.Proxy.Handlers
       // Logs the name of the compiler-generated lambda method, not the handler's Handle method.
       Logger.LogDebug($"Entering: {requestExecutor.Method.Name}");
 
-      ExecuteRequestAndHandle
-      (
-        new Action(() => { result = requestExecutor(); })
-      );
+      ExecuteRequestAndHandle(() => { result = requestExecutor(); });
 
       Logger.LogDebug($"Leaving: {requestExecutor.Method.Name}");
 

@@ -91,7 +91,7 @@ namespace ZenroVan.Services
                     {
                         handleImage(image);
                         image.Dispose();
-                    };
+                    }
                 }
             }
             catch (Exception e)
@@ -107,16 +107,12 @@ namespace ZenroVan.Services
             {
                 var result = new AgentResponseScan();
 
-                await ScanDocuments(scanRequest, (Publiq.Scanning.Proxy.Images.ProcessedImage image) =>
+                await ScanDocuments(scanRequest, image =>
                 {
                     using var bitmap = image.RenderToBitmap();
 
-                    System.Drawing.Imaging.EncoderParameters encoderParameters;
-                    System.Drawing.Imaging.EncoderParameter encoderParameter;
-
-                    encoderParameters = new System.Drawing.Imaging.EncoderParameters(1);
-                    encoderParameter = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 25L);
-                    encoderParameters.Param[0] = encoderParameter;
+                    var encoderParameters = new System.Drawing.Imaging.EncoderParameters(1);
+                    encoderParameters.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 25L);
 
                     using var stream = new MemoryStream();
                     bitmap.Save(stream, GetEncoderInfo("image/jpeg"), encoderParameters);

@@ -11,10 +11,10 @@ public class PaypadClient : IPaypadClient
 
     public PaypadClient(HttpClient httpClient)
     {
-        this._httpClient = httpClient ?? throw new System.ArgumentNullException(nameof(httpClient));
+        _httpClient = httpClient ?? throw new ArgumentNullException(nameof(httpClient));
     }
 
-    public async System.Threading.Tasks.Task<TerminalResponse> ForwardToPaypad(string uri, string message)
+    public async Task<TerminalResponse> ForwardToPaypad(string uri, string message)
     {
         // The message becomes the whole query string after a single '?', with trailing slashes cut
         // from the URI first.

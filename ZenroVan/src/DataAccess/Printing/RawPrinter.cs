@@ -12,7 +12,7 @@ internal class RawPrinter : IPrinter
     [ExcludeFromCodeCoverage(Justification = "Actual printing")]
     public RawPrinter(string printingDeviceName)
     {
-        (this.printingDeviceName) = (printingDeviceName);
+        this.printingDeviceName = printingDeviceName;
     }
 
     [ExcludeFromCodeCoverage(Justification = "Actual printing")]

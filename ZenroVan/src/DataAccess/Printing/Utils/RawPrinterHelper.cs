@@ -111,11 +111,10 @@ internal class RawPrinterHelper
         // The file is only read, and its stream and reader are closed when the method returns.
         using FileStream fileStream = new(szFileName, FileMode.Open, FileAccess.Read);
         using BinaryReader binaryReader = new(fileStream);
-        IntPtr pBytes = IntPtr.Zero;
         int dwCount = Convert.ToInt32(fileStream.Length);
         byte[] data = binaryReader.ReadBytes(dwCount);
         // The bytes are copied to unmanaged memory because SendBytesToPrinter takes a raw pointer.
-        pBytes = Marshal.AllocCoTaskMem(dwCount);
+        IntPtr pBytes = Marshal.AllocCoTaskMem(dwCount);
         Marshal.Copy(data, 0, pBytes, dwCount);
         bool result = SendBytesToPrinter(szPrinterName, pBytes, dwCount);
         Marshal.FreeCoTaskMem(pBytes);
