@@ -1,6 +1,7 @@
 using SolrirexAgent.Models;
 using ZenroVan.DataAccess.CashDrawer;
 using ZenroVan.DataAccess.CashDrawer.Utils;
+using ZenroVan.Constants;
 using ZenroVan.Exceptions;
 
 namespace ZenroVan.Services
@@ -20,7 +21,7 @@ namespace ZenroVan.Services
         {
             if (cashDrawerAction == null)
             {
-                throw new InvalidArgumentServiceException("Cannot complete the operation, invalid cash drawer action payload");
+                throw new InvalidArgumentServiceException(ErrorMessages.InvalidCashDrawerRequestPayload);
             }
 
             if (cashDrawerAction.TargetMode == TargetMode.LPTCOM)
@@ -28,19 +29,19 @@ namespace ZenroVan.Services
                 if (CashDrawerHelper.ValueIsCOMPort(cashDrawerAction.TargetName) == false &&
                     CashDrawerHelper.ValueIsLPTPort(cashDrawerAction.TargetName) == false)
                 {
-                    throw new InvalidArgumentServiceException("Cannot complete the operation, invalid port");
+                    throw new InvalidArgumentServiceException(ErrorMessages.InvalidCashDrawerPortMessage);
                 }
 
                 if (!string.IsNullOrEmpty(cashDrawerAction.ControlCode))
                 {
                     cashDrawerAction.ControlCode = ParseControlCodeToAscii(cashDrawerAction.ControlCode);
                 }
-                else throw new InvalidArgumentServiceException("Cannot complete the operation, invalid control code");
+                else throw new InvalidArgumentServiceException(ErrorMessages.InvalidCashDrawerControlCodeMessage);
             }
             else
             {
                 if (_fileService.FileExist(cashDrawerAction.TargetName) == false)
-                    throw new InvalidArgumentServiceException("Cannot complete the operation, invalid target");
+                    throw new InvalidArgumentServiceException(ErrorMessages.InvalidCashDrawerInvalidTargetMessage);
             }
 
             _cashDrawerFactory
@@ -53,7 +54,7 @@ namespace ZenroVan.Services
             var asciiValue = CashDrawerHelper.ControlCodeToAscii(controlCode);
             if (string.IsNullOrEmpty(asciiValue))
             {
-                throw new InvalidArgumentServiceException("Cannot complete the operation, invalid control code format");
+                throw new InvalidArgumentServiceException(ErrorMessages.InvalidCashDrawerControlCodeSchemaMessage);
             }
 
             return asciiValue;

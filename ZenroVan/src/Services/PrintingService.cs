@@ -1,6 +1,7 @@
 using SolrirexAgent.Models;
 using ZenroVan.DataAccess.Printing;
 using ZenroVan.DataAccess.Station;
+using ZenroVan.Constants;
 using ZenroVan.Exceptions;
 
 namespace ZenroVan.Services
@@ -20,18 +21,18 @@ namespace ZenroVan.Services
         {
             if (printingJob == null)
             {
-                throw new InvalidArgumentServiceException("Cannot complete the operation, invalid printing job payload");
+                throw new InvalidArgumentServiceException(ErrorMessages.InvalidPrintingRequestPayload);
             }
 
             var printerMap = GetPrintingDevices().ToDictionary(k => k.PrintingTarget, v => v);
             if (printerMap.ContainsKey(printingJob.PrintingTarget) == false)
             {
-                throw new InexistentItemServiceException("Cannot complete the operation, invalid printing target");
+                throw new InexistentItemServiceException(ErrorMessages.InvalidPrintingTargetMessage);
             }
 
             if (printerMap[printingJob.PrintingTarget].SupportedModes.Contains(printingJob.PrintingMode) == false)
             {
-                throw new InvalidArgumentServiceException("Cannot complete the operation, invalid printing mode");
+                throw new InvalidArgumentServiceException(ErrorMessages.InvalidPrintingModeMessage);
             }
 
             var bufferContent = Convert.FromBase64String(printingJob.Base64PrintingContent);

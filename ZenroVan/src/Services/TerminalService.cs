@@ -1,5 +1,6 @@
 using SolrirexAgent.Models;
 using ZenroVan.DataAccess.PayPad;
+using ZenroVan.Constants;
 using ZenroVan.Exceptions;
 using System.Threading.Tasks;
 using System;
@@ -21,12 +22,12 @@ namespace ZenroVan.Services
             {
                 if (Uri.IsWellFormedUriString(target, UriKind.Absolute) == false)
                 {
-                    throw new InvalidArgumentServiceException("Cannot complete the operation, invalid terminal URI");
+                    throw new InvalidArgumentServiceException(ErrorMessages.InvalidTerminalUriErrorMessage);
                 }
 
                 if (string.IsNullOrEmpty(base64Message))
                 {
-                    throw new InvalidArgumentServiceException("Cannot complete the operation, Invalid message format");
+                    throw new InvalidArgumentServiceException(ErrorMessages.InvalidTerminalMessageErrorMessage);
                 }
 
                 var bufferContent = Convert.FromBase64String(base64Message);
@@ -37,7 +38,7 @@ namespace ZenroVan.Services
             catch (FormatException e)
             {
                 // Base64 input has a wrong format
-                throw new InvalidArgumentServiceException("Cannot complete the operation, Invalid message format", e);
+                throw new InvalidArgumentServiceException(ErrorMessages.InvalidTerminalMessageErrorMessage, e);
             }
             catch (System.Net.Http.HttpRequestException e)
             {
