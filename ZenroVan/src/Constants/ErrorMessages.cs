@@ -31,7 +31,7 @@ internal static class ErrorMessages
     internal const string InvalidCashDrawerControlCodeSchemaMessage =
         "Cannot complete the operation, invalid control code format";
 
-    internal const string InvalidCashDrawerInvalidTargetMessage = "Cannot complete the operation, invalid target";
+    internal const string InvalidCashDrawerTargetMessage = "Cannot complete the operation, invalid target";
 
     /// <summary>
     /// Terminal messages cover the target URI and the message format separately.

@@ -41,7 +41,7 @@ namespace ZenroVan.Services
             else
             {
                 if (_fileService.FileExist(cashDrawerAction.TargetName) == false)
-                    throw new InvalidArgumentServiceException(ErrorMessages.InvalidCashDrawerInvalidTargetMessage);
+                    throw new InvalidArgumentServiceException(ErrorMessages.InvalidCashDrawerTargetMessage);
             }
 
             _cashDrawerFactory

@@ -8,7 +8,7 @@ namespace ZenroVan.DataAccess.CashDrawer;
 /// </summary>
 internal class FileCashDrawer : ICashDrawer
 {
-    private string _targetName { get; set; }
+    private readonly string _targetName;
 
     public FileCashDrawer(string targetName)
     {

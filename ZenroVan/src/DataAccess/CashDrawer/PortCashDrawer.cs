@@ -16,8 +16,8 @@ internal class PortCashDrawer : ICashDrawer
         _controlCode = controlCode;
     }
 
-    private string _targetName { get; set; }
-    private string _controlCode { get; set; }
+    private readonly string _targetName;
+    private readonly string _controlCode;
 
     public void OpenCashDrawer()
     {
